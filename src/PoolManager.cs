@@ -47,6 +47,8 @@ public class PoolManager : SingletonBehavior<PoolManager>
             portal.gameObject.SetActive(false);
             _portalsPoolQueue.Enqueue(portal);
         }
+
+        _initialized = true;
     }
 
     public Cube GetCubeFromPool()

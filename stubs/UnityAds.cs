@@ -1,0 +1,41 @@
+// Stand-in for the Unity Ads SDK (an ad network), UnityEngine.Advertisements: ready once initialised with a
+// non-empty game id; a show displays the ad, closes it and reports the result to the callback.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback;
+    }
+
+    public static class Advertisement
+    {
+        private static string _gameId;
+
+        public static bool isShowing { get; private set; }
+
+        public static void Initialize(string gameId, bool testMode) { _gameId = gameId; }
+        public static bool IsReady() { return !string.IsNullOrEmpty(_gameId); }
+
+        public static void Show(string placementId, ShowOptions options)
+        {
+            ShowResult result = ShowResult.Failed;
+            if (IsReady())
+            {
+                isShowing = true;
+                Debug.Log("Advertisement: showing a Unity ad");
+                isShowing = false;
+                result = ShowResult.Finished;
+            }
+            if (options != null && options.resultCallback != null) options.resultCallback(result);
+        }
+    }
+}
