@@ -82,7 +82,8 @@ public static class Program
         Wait(2f);
     }
 
-    // One line: the panel shown, score, level, the stacked cubes bottom first, each side's portals front first.
+    // One line: the panel shown, score, level, the stacked cubes bottom first, each side's portals front first, and
+    // the achievement while it shows.
     public static string Status()
     {
         UIGame ui = UIGame.Instance;
@@ -101,8 +102,9 @@ public static class Program
         {
             if (cube != null) cubes.Add(cube.CubeColor.ToString());
         }
-        return string.Format("[{0}] score {1} level {2} | cubes: {3} | left: {4} | right: {5}", panel, score, game.CurrentLevel,
-            string.Join(" ", cubes), Portals(game, "_portalsLeftList"), Portals(game, "_portalsRightList"));
+        string achievement = Get<GameObject>(ui, "_achievementPanel").activeInHierarchy ? " | achievement: " + Get<Text>(ui, "_achievementText").text : "";
+        return string.Format("[{0}] score {1} level {2} | cubes: {3} | left: {4} | right: {5}{6}", panel, score, game.CurrentLevel,
+            string.Join(" ", cubes), Portals(game, "_portalsLeftList"), Portals(game, "_portalsRightList"), achievement);
     }
 
     private static string Portals(GameManager game, string side)

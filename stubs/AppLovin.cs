@@ -7,13 +7,13 @@ public static class AppLovin
     private static string _sdkKey;
     private static string _listener;
     private static bool _preloaded;
-    private static bool _showing;
 
     public static void SetSdkKey(string sdkKey) { _sdkKey = sdkKey; }
     public static void InitializeSdk() { _preloaded = false; }
     public static void SetUnityAdListener(string gameObjectName) { _listener = gameObjectName; }
     public static bool HasPreloadedInterstitial() { return _preloaded; }
-    public static bool IsInterstitialShowing() { return _showing; }
+    // A shown interstitial closes at once.
+    public static bool IsInterstitialShowing() { return false; }
 
     public static void PreloadInterstitial()
     {
@@ -25,9 +25,7 @@ public static class AppLovin
     {
         if (!_preloaded) return;
         _preloaded = false;
-        _showing = true;
         Debug.Log("AppLovin: showing an interstitial");
-        _showing = false;
         Send("HIDDENINTER");
     }
 

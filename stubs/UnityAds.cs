@@ -20,7 +20,8 @@ namespace UnityEngine.Advertisements
     {
         private static string _gameId;
 
-        public static bool isShowing { get; private set; }
+        // A shown ad closes at once.
+        public static bool isShowing { get { return false; } }
 
         public static void Initialize(string gameId, bool testMode) { _gameId = gameId; }
         public static bool IsReady() { return !string.IsNullOrEmpty(_gameId); }
@@ -30,9 +31,7 @@ namespace UnityEngine.Advertisements
             ShowResult result = ShowResult.Failed;
             if (IsReady())
             {
-                isShowing = true;
                 Debug.Log("Advertisement: showing a Unity ad");
-                isShowing = false;
                 result = ShowResult.Finished;
             }
             if (options != null && options.resultCallback != null) options.resultCallback(result);

@@ -26,7 +26,7 @@ namespace UnityEngine
     {
         public Color startColor { get; set; }
 
-        public void Play() { }
+        public void Play() { Debug.Log("ParticleSystem: " + name + " plays"); }
     }
 
     public class AudioClip : Object { }
