@@ -11,6 +11,8 @@ using UnityEngine.UI;
 
 public static class Program
 {
+    // UIGame's panels, each with the name the status line gives it.
+    private static readonly string[] _kPanels = { "_mainMenuPanel", "menu", "_gamePanel", "game", "_gameOverPanel", "game over" };
     private static readonly string[] _kAchievementNames = { "Starter", "Sorter", "Portal Keeper", "Colour Master", "Insane" };
 
     public static void Main()
@@ -73,7 +75,7 @@ public static class Program
     // The play button of the panel shown, in that mode, then two seconds: the load and the portals.
     private static void PressPlay(GameManager.GameMode mode)
     {
-        if (!Get<GameObject>(UIGame.Instance, "_mainMenuPanel").activeSelf && !Get<GameObject>(UIGame.Instance, "_gameOverPanel").activeSelf)
+        if (Panel() != "menu" && Panel() != "game over")
         {
             Console.WriteLine("no play button on this panel");
             return;
@@ -87,39 +89,42 @@ public static class Program
     public static string Status()
     {
         UIGame ui = UIGame.Instance;
-        GameManager game = GameManager.Instance;
-        string panel = "none";
-        string score = Get<Text>(ui, "_scoreText").text;
-        if (Get<GameObject>(ui, "_mainMenuPanel").activeSelf) panel = "menu";
-        if (Get<GameObject>(ui, "_gamePanel").activeSelf) panel = "game";
-        if (Get<GameObject>(ui, "_gameOverPanel").activeSelf)
-        {
-            panel = "game over";
-            score = Get<Text>(ui, "_finalScoreText").text;
-        }
-        List<string> cubes = new List<string>();
-        foreach (Cube cube in Get<List<Cube>>(game, "_cubesList") ?? new List<Cube>())
-        {
-            if (cube != null) cubes.Add(cube.CubeColor.ToString());
-        }
+        string panel = Panel();
+        string score = Get<Text>(ui, (panel == "game over") ? "_finalScoreText" : "_scoreText").text;
         string achievement = Get<GameObject>(ui, "_achievementPanel").activeInHierarchy ? " | achievement: " + Get<Text>(ui, "_achievementText").text : "";
-        return string.Format("[{0}] score {1} level {2} | cubes: {3} | left: {4} | right: {5}{6}", panel, score, game.CurrentLevel,
-            string.Join(" ", cubes), Portals(game, "_portalsLeftList"), Portals(game, "_portalsRightList"), achievement);
+        return string.Format("[{0}] score {1} level {2} | cubes: {3} | left: {4} | right: {5}{6}", panel, score, GameManager.Instance.CurrentLevel,
+            Colors<Cube>("_cubesList", cube => cube.CubeColor), Colors<Portal>("_portalsLeftList", portal => portal.PortalColor),
+            Colors<Portal>("_portalsRightList", portal => portal.PortalColor), achievement);
     }
 
-    private static string Portals(GameManager game, string side)
+    private static string Panel()
+    {
+        for (int i = 0; i < _kPanels.Length; i += 2)
+        {
+            if (Get<GameObject>(UIGame.Instance, _kPanels[i]).activeSelf) return _kPanels[i + 1];
+        }
+        return "none";
+    }
+
+    // The colours of the live objects in one of GameManager's lists.
+    private static string Colors<T>(string list, Func<T, ColorAssetManager.ColorType> color) where T : UnityEngine.Object
     {
         List<string> colors = new List<string>();
-        foreach (Portal portal in Get<List<Portal>>(game, side) ?? new List<Portal>())
+        foreach (T item in Get<List<T>>(GameManager.Instance, list) ?? new List<T>())
         {
-            if (portal != null) colors.Add(portal.PortalColor.ToString());
+            if (item != null) colors.Add(color(item).ToString());
         }
         return string.Join(" ", colors);
     }
 
     public static T Get<T>(object target, string field)
     {
-        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+        return (T)Field(target, field).GetValue(target);
+    }
+
+    private static FieldInfo Field(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
     }
 
     // Sets serialized fields, private too, by name and value pairs, as the engine's loader does from a scene file.
@@ -127,7 +132,7 @@ public static class Program
     {
         for (int i = 0; i < fieldsAndValues.Length; i += 2)
         {
-            target.GetType().GetField((string)fieldsAndValues[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, fieldsAndValues[i + 1]);
+            Field(target, (string)fieldsAndValues[i]).SetValue(target, fieldsAndValues[i + 1]);
         }
     }
 
