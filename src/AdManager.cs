@@ -140,8 +140,6 @@ public class AdManager : SingletonBehavior<AdManager>
 		if(!AdsEnabled) return;
 		if(adPlacement != AdPlacement.Boot && Time.realtimeSinceStartup - _timeSinceLastAd < _timePassedFromLastAdBeforeShowing) return;
 
-		_timeSinceLastAd = Mathf.RoundToInt(Time.realtimeSinceStartup);
-
 		AdBlock adBlock = _adBlockList.Find(block => block.adPlacement == adPlacement);
 		if(adBlock == null || !adBlock.isEnabled) return;
 
@@ -152,6 +150,7 @@ public class AdManager : SingletonBehavior<AdManager>
 		{
 			if(adProvider.HasAd)
 			{
+				_timeSinceLastAd = Mathf.RoundToInt(Time.realtimeSinceStartup);
 				adProvider.ShowAd(()=>
 				{
 					adBlock.IncreaseAdsDisplayedCount();

@@ -23,6 +23,8 @@ public class AdWaterfallTests : GameTest
         Assert.Equal(0, Count("AdProvider::ShowInterstitial()"));
 
         Program.Wait(30f);
+        // A disabled placement shows nothing, so it starts no wait.
+        AdManager.Instance.ShowAd(AdManager.AdPlacement.Reward);
         LoadAndShow();
         Assert.Equal(1, Count("Chartboost: showing an interstitial at Default"));
         Assert.Equal(AdProvider.AdNetwork.Chartboost, Interstitial.GetActiveNetworkType());
