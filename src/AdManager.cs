@@ -223,7 +223,7 @@ public class AdManager : SingletonBehavior<AdManager>
 
     private void SetupAdBlocks()
     {
-    	_adsEnabled = AppConfigurator.Instance.AdsSettings.enabled && SingletonBehavior<DataLoader>.Instance.GetBool("AdsEnabled", true);
+    	_adsEnabled = AppConfigurator.Instance.AdsSettings.enabled && DataLoader.Instance.GetBool("AdsEnabled", true);
     	_adBlockList = AppConfigurator.Instance.AdsSettings.adBlockList;
     	_timePassedFromLastAdBeforeShowing = AppConfigurator.Instance.AdsSettings.timePassedFromLastAdBeforeShowing;
     	_numberOfFailsBeforeNextProvider = AppConfigurator.Instance.AdsSettings.numFailsBeforeNextProvider;

@@ -95,10 +95,10 @@ public class Cube : MonoBehaviour
 
         iTween.ShakeScale(gameObject, ht);
 
-        SingletonBehavior<AudioManager>.Instance.Play(_shakeSFX, 0);
+        AudioManager.Instance.Play(_shakeSFX, 0);
         yield return new WaitForSeconds(1.0f);
 
-        SingletonBehavior<AudioManager>.Instance.Play(_explodeSFX, 0);
+        AudioManager.Instance.Play(_explodeSFX, 0);
 
         Vector3 cubeExplosionSpawnPoint = transform.position + Vector3.up * 0.35f;
         ParticleSystem cubeExplosionFX = Instantiate(_cubeExplosionFXPrefab, cubeExplosionSpawnPoint, Quaternion.identity) as ParticleSystem;
@@ -107,7 +107,7 @@ public class Cube : MonoBehaviour
 
         // The cube goes back to the pool after exploding; the explosion particle instance is not
         // pooled.
-        SingletonBehavior<PoolManager>.Instance.ReturnCubeToPool(this);
+        PoolManager.Instance.ReturnCubeToPool(this);
     }
 
     /// <summary>
@@ -122,14 +122,14 @@ public class Cube : MonoBehaviour
         }
         else
         {
-            SingletonBehavior<PoolManager>.Instance.ReturnCubeToPool(this);
+            PoolManager.Instance.ReturnCubeToPool(this);
         }
     }
 
     protected void OnFallAnimationEnded()
     {
         _isFalling = false;
-        SingletonBehavior<AudioManager>.Instance.Play(_cubeGroundSFX, 0);
+        AudioManager.Instance.Play(_cubeGroundSFX, 0);
         StartCoroutine(DisableTrails());
     }
 

@@ -17,8 +17,8 @@ public class Portal : MonoBehaviour
     public void Setup(ColorAssetManager.ColorType color)
     {
         _color = color;
-        _backRenderer.color = SingletonBehavior<ColorAssetManager>.Instance.GetColorValue(_color);
-        _coverRenderer.color = SingletonBehavior<ColorAssetManager>.Instance.GetColorValue(_color);
+        _backRenderer.color = ColorAssetManager.Instance.GetColorValue(_color);
+        _coverRenderer.color = ColorAssetManager.Instance.GetColorValue(_color);
     }
 
     public void Flip(bool flip)
@@ -69,7 +69,7 @@ public class Portal : MonoBehaviour
 
     protected void OnExitAnimationCompleted()
     {
-        SingletonBehavior<PoolManager>.Instance.ReturnPortalToPool(this);
+        PoolManager.Instance.ReturnPortalToPool(this);
     }
 
     protected void PlaySqueezeAnimation(float squuezeAmount, float time)

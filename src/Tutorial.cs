@@ -17,7 +17,7 @@ public class Tutorial : MonoBehaviour
 
     private void UpdateArrows()
     {
-        if(SingletonBehavior<GameManager>.Instance.StackedCubesCount == 0)
+        if(GameManager.Instance.StackedCubesCount == 0)
         {
             _tapLeft.SetActive(false);
             _tapRight.SetActive(false);
@@ -25,9 +25,9 @@ public class Tutorial : MonoBehaviour
             return;
         }
 
-        if(SingletonBehavior<GameManager>.Instance.CubeCount > 8)
+        if(GameManager.Instance.CubeCount > 8)
         {
-            SingletonBehavior<DataLoader>.Instance.SetBool("TutorialCompleted", true);
+            DataLoader.Instance.SetBool("TutorialCompleted", true);
 
             _tapLeft.SetActive(false);
             _tapRight.SetActive(false);
@@ -37,7 +37,7 @@ public class Tutorial : MonoBehaviour
             return;
         }
 
-        GameManager.ScreenSide rightSide = SingletonBehavior<GameManager>.Instance.CurrentCubeRightSide;
+        GameManager.ScreenSide rightSide = GameManager.Instance.CurrentCubeRightSide;
         if(rightSide == GameManager.ScreenSide.Left)
         {
             _tapLeft.SetActive(true);
@@ -55,7 +55,7 @@ public class Tutorial : MonoBehaviour
         _tapLeft.SetActive(false);
         _tapRight.SetActive(false);
 
-        if(SingletonBehavior<DataLoader>.Instance.GetBool("TutorialCompleted", false))
+        if(DataLoader.Instance.GetBool("TutorialCompleted", false))
         {
             gameObject.SetActive(false);
         }
