@@ -72,13 +72,13 @@ public class Portal : MonoBehaviour
         PoolManager.Instance.ReturnPortalToPool(this);
     }
 
-    protected void PlaySqueezeAnimation(float squuezeAmount, float time)
+    protected void PlaySqueezeAnimation(float squeezeAmount, float time)
     {
         iTween.Stop(_backRenderer.gameObject);
 
         Hashtable iTweenParams = new Hashtable();
         iTweenParams.Add("name", "SqueezeAnimation");
-        iTweenParams.Add("scale", Vector3.one * squuezeAmount);
+        iTweenParams.Add("scale", Vector3.one * squeezeAmount);
         iTweenParams.Add("time", time);
 
         iTween.ScaleTo(_backRenderer.gameObject, iTweenParams);
