@@ -672,7 +672,7 @@ public class GameManager : SingletonBehavior<GameManager>
         AudioManager.Instance.PlayMenuMusic(3f);
 
         string gameAnalyticsScoreEvent = (CurrentGameMode == GameMode.Insane) ? "GameScore" : "GameScoreEasy";
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent(gameAnalyticsScoreEvent, (float)CubeCount);
+        GameAnalyticsSDK.GameAnalytics.NewDesignEvent(gameAnalyticsScoreEvent, CubeCount);
 
         yield return new WaitForSeconds(2.0f);
 
