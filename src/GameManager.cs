@@ -474,7 +474,7 @@ public class GameManager : SingletonBehavior<GameManager>
     private void SetPortals()
     {
         List<ColorAssetManager.ColorType> uniqueColors = GetNextUniqueColorsInQueue();
-        ColorAssetManager.ColorType leftPortalColor = uniqueColors[0];
+        ColorAssetManager.ColorType nextCubeColor = uniqueColors[0];
         ColorAssetManager.ColorType lastColorAdded = uniqueColors[uniqueColors.Count - 1];
 
         // True when the newest distinct queued color has no portal on either side yet.
@@ -537,9 +537,9 @@ public class GameManager : SingletonBehavior<GameManager>
         {
             // If neither front portal shows the next cube's color, one side spawns again, pushing
             // its back portal forward.
-            if (_portalsLeftList[0].PortalColor != leftPortalColor && _portalsRightList[0].PortalColor != leftPortalColor)
+            if (_portalsLeftList[0].PortalColor != nextCubeColor && _portalsRightList[0].PortalColor != nextCubeColor)
             {
-                if (_portalsLeftList.Count == 2 && _portalsLeftList[1].PortalColor == leftPortalColor)
+                if (_portalsLeftList.Count == 2 && _portalsLeftList[1].PortalColor == nextCubeColor)
                 {
                     SpawnPortal(ScreenSide.Left, isLastUniqueColor ? lastColorAdded : _portalsLeftList[0].PortalColor);
                 }
